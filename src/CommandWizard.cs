@@ -1,3 +1,4 @@
+using Microsoft;
 using Microsoft.CodeAnalysis;
 using Microsoft.VisualStudio.Extensibility;
 using Microsoft.VisualStudio.Extensibility.Commands;

@@ -4,6 +4,7 @@ using Humanizer;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CSharp;
 using Microsoft.CodeAnalysis.CSharp.Syntax;
+using MiroTro.Shared;
 
 namespace MiroTro
 {
@@ -69,7 +70,7 @@ namespace MiroTro
                         else
                         {
                             // This is reached only for a property that has no Field yet. Names
-                            // starting with "id" stay Grid_Edit unless the property names itself
+                            // starting with "id" stay Only_Grid unless the property names itself
                             // as its foreign key.
                             field = new Field(table)
                             {
@@ -85,7 +86,7 @@ namespace MiroTro
                                 },
                                 IsForeignKey = campo.Value.Item3?.ForeignKey == campo.Key,
                                 IsPrimaryKey = campo.Value.Item3?.IsKey ?? false,
-                                Scope = campo.Key.ToLower().StartsWith("id") && campo.Value.Item3?.ForeignKey != campo.Key ? eScope.Grid_Edit : eScope.Grid_And_Edit
+                                Scope = campo.Key.ToLower().StartsWith("id") && campo.Value.Item3?.ForeignKey != campo.Key ? eScope.Only_Grid : eScope.Grid_And_Edit
                             };
                             table.Fields.Add(field);
                         }
@@ -205,7 +206,7 @@ namespace MiroTro
                             },
                             IsForeignKey = navigationConfiguration?.Relations.Any(o => o.ForeignKey == campo.Key) ?? false,
                             IsPrimaryKey = navigationConfiguration?.PrimaryKeys.Contains(campo.Key) ?? false,
-                            Scope = campo.Key.ToLower().StartsWith("id") ? eScope.Grid_Edit : eScope.Grid_And_Edit
+                            Scope = campo.Key.ToLower().StartsWith("id") ? eScope.Only_Grid : eScope.Grid_And_Edit
                         };
 
                         table.Fields.Add(field);

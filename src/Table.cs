@@ -1,5 +1,4 @@
-using ZenlaroExtensions.Helpers;
-using MiroTro.Localization;
+using MiroTro.Shared;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
