@@ -1,3 +1,6 @@
+// The analyzer's class cache and the console that the host uses are shared by the whole process.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace MiroTro.Tests;
 
 /// <summary>
