@@ -80,7 +80,7 @@ namespace MiroTro
                                 MaxLength = campo.Value.Item3?.MaxLength,
                                 TipoVariable = campo.Value.Item2 switch
                                 {
-                                    SyntaxKind.IdentifierName => eTipoVariable.Navegación,
+                                    SyntaxKind.IdentifierName when Clases.ContainsKey(contexto.ProjectName + '-' + campo.Value.Item1) => eTipoVariable.Navegación,
                                     SyntaxKind.GenericName => eTipoVariable.Lista,
                                     _ => eTipoVariable.Propiedad
                                 },
@@ -200,7 +200,7 @@ namespace MiroTro
                             MaxLength = table.HasMaxLength?.GetValueOrDefault(campo.Key),
                             TipoVariable = campo.Value.Item2 switch
                             {
-                                SyntaxKind.IdentifierName => eTipoVariable.Navegación,
+                                SyntaxKind.IdentifierName when Clases.ContainsKey(contexto.ProjectName + '-' + campo.Value.Item1) => eTipoVariable.Navegación,
                                 SyntaxKind.GenericName => eTipoVariable.Lista,
                                 _ => eTipoVariable.Propiedad
                             },
@@ -459,7 +459,8 @@ namespace MiroTro
             foreach (var property in properties)
             {
                 // The kind drives TipoVariable. "Customer" is an IdentifierName, giving
-                // Navegación, and so is any non-keyword type such as DateTime.
+                // Navegación when it is one of the project's scanned classes; any other named
+                // type, such as DateTime, gives Propiedad.
                 // "ICollection<Order>" is a GenericName, giving Lista. int and string are
                 // predefined types, and "Customer?" is a nullable type; both give Propiedad.
                 dbSetProperties[property.Identifier.Text] = (property.Type.ToString(), property.Type.Kind(), new Atributos(property.AttributeLists));

@@ -52,6 +52,7 @@ namespace MiroTro
 			set
 			{
 				childListSelected = value;
+				SubTableSelected = SubTables.FirstOrDefault(o => o.ClassName == value?.Name);
 				OnPropertyChanged(nameof(SubTableSelected));
 				OnPropertyChanged(nameof(ChildListSelected));
 				OnPropertyChanged(nameof(IsChildListSelected));
@@ -121,6 +122,7 @@ namespace MiroTro
 				FieldsNavigationSelected = o.FieldsNavigationSelected,
 				InverseNavigation = o.InverseNavigation,
 				IsChecked = o.IsChecked,
+				MaxLength = o.MaxLength,
 				Scope = o.Scope
 			})];
 

@@ -81,18 +81,17 @@ namespace MiroTro.GeneratePages
                 }
 
                 //line break and remove dont break space
-                sb.Remove(sb.Length - 2, 2);
+                sb.Remove(sb.Length - Environment.NewLine.Length, Environment.NewLine.Length);
                 plantilla = plantilla.Replace("{{Columnas}}", sb.ToString());
 
                 switch (SelectedTable.Layout)
                 {
                     case eLayout.Simple:
-
+                        plantilla = plantilla.Replace("{{Template}}", "").Replace("{{GridDetails}}", "");
                         break;
                     case eLayout.Hierarchical:
                         // ProcessSubGrids already fills both {{Template}} and {{GridDetails}}, so
-                        // the Replace that follows only clears whatever is left over. For Simple,
-                        // neither placeholder is touched here.
+                        // the Replace that follows only clears whatever is left over.
                         ProcessSubGrids(SubGrids, ref plantilla, ref sb, SelectedTable.Layout);
                         plantilla = plantilla.Replace("{{GridDetails}}", "");
                         break;
@@ -166,7 +165,7 @@ namespace MiroTro.GeneratePages
                     }
 
                     //line break and remove dont break space
-                    sb.Remove(sb.Length - 2, 2);
+                    sb.Remove(sb.Length - Environment.NewLine.Length, Environment.NewLine.Length);
 
                     // The tab items are wrapped in one GridTabs block first. That block then fills
                     // {{Tabs}} in the same way a single child tag does.
@@ -230,7 +229,7 @@ namespace MiroTro.GeneratePages
                 }
 
                 //Remove Last Line break and remove dont break space
-                subGridColumns.Remove(subGridColumns.Length - 2, 2);
+                subGridColumns.Remove(subGridColumns.Length - Environment.NewLine.Length, Environment.NewLine.Length);
                 subGridTemplate = subGridTemplate.Replace("{{Columnas}}", subGridColumns.ToString());
 
                 // Child grids are always built without their own nested template or detail panel,
@@ -292,7 +291,7 @@ namespace MiroTro.GeneratePages
                 }
 
                 //line break and remove dont break space
-                sb.Remove(sb.Length - 2, 2);
+                sb.Remove(sb.Length - Environment.NewLine.Length, Environment.NewLine.Length);
 
                 plantilla = plantilla.Replace("{{Fields}}", sb.ToString());
                 WriteArchivo("MantSub" + table.ClassName.Replace("_", "") + "Edit.razor", plantilla);
@@ -330,9 +329,9 @@ namespace MiroTro.GeneratePages
                 plantilla = plantilla.Replace("{{Context}}", Contexto.ClassName);
                 plantilla = plantilla.Replace("{{Tabla}}", table.ClassName);
                 plantilla = plantilla.Replace("{{TablaPadre}}", SelectedTable.ClassName);
-                // The foreign key is the one on the relation whose inverse navigation is the child
-                // class. If no relation matches, a null replacement removes the placeholder.
-                plantilla = plantilla.Replace("{{IdFK}}", table.Relations?.FirstOrDefault(o => o.NavigationInverse == table.ClassName)?.ForeignKey);
+                // The foreign key is the one on the relation whose navigation property's type is the
+                // parent table. If no relation matches, a null replacement removes the placeholder.
+                plantilla = plantilla.Replace("{{IdFK}}", table.Relations?.FirstOrDefault(o => table.Fields.Any(f => f.Name == o.Navigation && f.Type == SelectedTable.ClassName))?.ForeignKey);
                 // Only the first primary key field of the parent is used. With a composite key,
                 // the remaining key fields are ignored.
                 plantilla = plantilla.Replace("{{IdPadre}}", SelectedTable.Fields.FirstOrDefault(o => o.IsPrimaryKey)?.Name);
@@ -410,7 +409,7 @@ namespace MiroTro.GeneratePages
                 plantilla = plantilla.Replace("{{ClassNameEdit}}", "Mant" + SelectedTable.ClassName.Replace("_", "") + "Edit");
                 // Each selected foreign key adds an Include of the navigation found through its
                 // relation, so the grid can display the related entity's chosen property.
-                var Listanavegacion = SelectedTable.Fields.Where(o => o.IsForeignKey && o.FieldsNavigationSelected != "none").ToList();
+                var Listanavegacion = SelectedTable.Fields.Where(o => o.IsForeignKey && o.FieldsNavigationSelected != "None").ToList();
                 StringBuilder IncludeLambda = new StringBuilder();
                 foreach (var item in Listanavegacion)
                 {
@@ -445,7 +444,7 @@ namespace MiroTro.GeneratePages
                 }
 
                 //line break and remove dont break space
-                sb.Remove(sb.Length - 2, 2);
+                sb.Remove(sb.Length - Environment.NewLine.Length, Environment.NewLine.Length);
 
                 plantilla = plantilla.Replace("{{Fields}}", sb.ToString());
                 WriteArchivo("Mant" + SelectedTable.ClassName.Replace("_", "") + "Edit.razor", plantilla);
@@ -518,7 +517,7 @@ namespace MiroTro.GeneratePages
 
             if (!string.IsNullOrEmpty(FolderProject))
             {
-                string FolderPages = Path.Combine(FolderProject, "Pages\\Mantenimientos");
+                string FolderPages = Path.Combine(FolderProject, "Pages", "Mantenimientos");
 
                 if (!Directory.Exists(FolderPages))
                 {
