@@ -45,13 +45,15 @@ public class WizardTests
         Click(wizard.BackCommand);
         Assert.Equal(2, wizard.CurrentStep);
 
+        // Hierarchical and Details go on to the child tables and their fields.
         foreach (var layout in new[] { wizard.HierarchicalCommand, wizard.DetailsCommand })
         {
-            wizard.CurrentStep = 3;
+            Click(wizard.NextCommand);
             Click(layout);
             Click(wizard.NextCommand);
             Click(wizard.NextCommand);
             Assert.Equal((6, false), (wizard.CurrentStep, wizard.CanGoForward));
+            while (wizard.CurrentStep > 2) Click(wizard.BackCommand);
         }
 
         // Ticking two children and picking the first edits the first.
@@ -77,12 +79,12 @@ public class WizardTests
     }
 
     [Theory]
-    [InlineData("HierarchicalCommand", "<Template Context=\"data\">", "Parent=data")]
-    [InlineData("DetailsCommand", "<RadzenCard", "Parent=current")]
-    public void Generate_WithTwoChildren_WritesTheSubPages(string layout, string contenedor, string padre)
+    [InlineData(eLayout.Hierarchical, "<Template Context=\"data\">", "Parent=data")]
+    [InlineData(eLayout.Details, "<RadzenCard", "Parent=current")]
+    public void Generate_WithTwoChildren_WritesTheSubPages(eLayout layout, string contenedor, string padre)
     {
         var (wizard, pages) = OpenWizard("Pedido");
-        Click((IAsyncCommand)typeof(DataBinding).GetProperty(layout)!.GetValue(wizard)!);
+        Click(layout == eLayout.Hierarchical ? wizard.HierarchicalCommand : wizard.DetailsCommand);
         Click(wizard.NextCommand);
         wizard.SelectedTabla.ChildList.ForEach(o => o.IsChecked = true);
 
