@@ -6,7 +6,6 @@ using System.Collections;
 using System.Globalization;
 using System.IO.Pipelines;
 using System.Reflection;
-using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Microsoft.Extensions.DependencyInjection;
