@@ -63,9 +63,9 @@ namespace MiroTro
                             {
                                 field.Header = (table.DescriptionProperties?.GetValueOrDefault(campo.Key) ?? campo.Key.ToString().Humanize().Humanize());
                             }
-                            // Only a length of 0 is replaced. A null length, which is what a table
-                            // with no fluent configuration gets, is left as is.
-                            if (field.MaxLength == 0) field.MaxLength = campo.Value.Item3?.MaxLength;
+                            // Only a missing length is replaced: 0, or null for a table with no
+                            // fluent configuration.
+                            if ((field.MaxLength ?? 0) == 0) field.MaxLength = campo.Value.Item3?.MaxLength;
                         }
                         else
                         {
@@ -142,8 +142,8 @@ namespace MiroTro
                                 if (Clases.TryGetValue(contexto.ProjectName + '-' + table.ClassName, out var camposForenkeys))
                                 {
                                     // This is the navigation's declared type text, for example
-                                    // "Customer". It must equal a table's ClassName exactly, so
-                                    // "Customer?" finds no table and takes the "None"-only branch.
+                                    // "Customer" (also for "Customer?"). It must equal a table's
+                                    // ClassName exactly.
                                     string typeNavigation = camposForenkeys[campo.Key].Item1;
                                     var tableNavigation = contexto.Tables.FirstOrDefault(o => o.ClassName == typeNavigation);
                                     // The target table's plain, non-key columns are offered as the
@@ -152,8 +152,8 @@ namespace MiroTro
                                     if (fieldsNavigation != null)
                                     {
                                         field.FieldsNavigation = _fields.Union(fieldsNavigation.Select(o => o.Name).ToList()).ToList();
-                                        // This is null when the target has no such column.
-                                        field.FieldsNavigationSelected = field.FieldsNavigation.Skip(1).FirstOrDefault();
+                                        // With no such column the choice stays "None".
+                                        field.FieldsNavigationSelected = field.FieldsNavigation.Skip(1).FirstOrDefault() ?? "None";
                                     }
                                     else
                                     {
@@ -462,8 +462,10 @@ namespace MiroTro
                 // Navegación when it is one of the project's scanned classes; any other named
                 // type, such as DateTime, gives Propiedad.
                 // "ICollection<Order>" is a GenericName, giving Lista. int and string are
-                // predefined types, and "Customer?" is a nullable type; both give Propiedad.
-                dbSetProperties[property.Identifier.Text] = (property.Type.ToString(), property.Type.Kind(), new Atributos(property.AttributeLists));
+                // predefined types, giving Propiedad. A nullable type such as "Customer?" or
+                // "int?" is read by its element type.
+                var type = property.Type is NullableTypeSyntax nullable ? nullable.ElementType : property.Type;
+                dbSetProperties[property.Identifier.Text] = (type.ToString(), type.Kind(), new Atributos(property.AttributeLists));
             }
             return dbSetProperties;
         }

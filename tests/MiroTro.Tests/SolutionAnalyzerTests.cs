@@ -13,16 +13,19 @@ public class SolutionAnalyzerTests
         var contexto = Assert.Single(contextos);
         Assert.Equal("Tienda - TiendaContext", contexto.Display);
         Assert.Equal(("Tienda", "Models"), (contexto.Namespace, contexto.ModelFolder));
-        Assert.Equal(new[] { "LineaPedido", "Pago", "Pedido", "Producto" }, contexto.Tables.Select(o => o.Display));
+        Assert.Equal(new[] { "Estado", "LineaPedido", "Pago", "Pedido", "Producto", "Proveedor" }, contexto.Tables.Select(o => o.Display));
         Field Campo(string tabla, string nombre) => contexto.Tables.Single(o => o.ClassName == tabla).Fields.Single(o => o.Name == nombre);
 
-        // Kinds, keys from HasKey and [Key], lengths from HasMaxLength and [StringLength].
-        Assert.Equal(eTipoVariable.Navegación, Campo("LineaPedido", "IdPedidoNavigation").TipoVariable);
+        // Kinds (an optional navigation too), keys from HasKey and [Key], lengths from HasMaxLength
+        // and [StringLength], also on a table with no fluent configuration.
+        Assert.Equal(eTipoVariable.Navegación, Campo("LineaPedido", "IdProductoNavigation").TipoVariable);
+        Assert.Equal(eTipoVariable.Propiedad, Campo("LineaPedido", "IdProducto").TipoVariable);
         Assert.Equal(eTipoVariable.Lista, Campo("Pedido", "Pago").TipoVariable);
         Assert.True(Campo("Pedido", "IdPedido").IsPrimaryKey);
         Assert.True(Campo("Pago", "IdPago").IsPrimaryKey);
         Assert.Equal(80, Campo("Pedido", "Cliente").MaxLength);
         Assert.Equal(40, Campo("Pago", "Referencia").MaxLength);
+        Assert.Equal(80, Campo("Proveedor", "Nombre").MaxLength);
 
         // Headers come from HasComment, else from the humanized name.
         Assert.Equal("Nombre del cliente", Campo("Pedido", "Cliente").Header);
@@ -37,13 +40,14 @@ public class SolutionAnalyzerTests
         Assert.Equal(("IdPedidoNavigation", "LineaPedido", "IdPedido"), (relacion.Navigation, relacion.NavigationInverse, relacion.ForeignKey));
         Assert.Equal("IdPedido", contexto.Tables.Single(o => o.ClassName == "Pago").Relations.Single().ForeignKey);
 
-        // A foreign key offers the target's plain, non-key columns, and takes the first.
+        // A foreign key offers the target's plain, non-key columns, and takes the first, else "None".
         var fk = Campo("LineaPedido", "IdProducto");
         Assert.True(fk.IsForeignKey);
         Assert.Equal(eScope.Grid_And_Edit, fk.Scope);
         Assert.Equal(new[] { "None", "Descripcion", "Precio" }, fk.FieldsNavigation);
         Assert.Equal("Descripcion", fk.FieldsNavigationSelected);
         Assert.True(Campo("Pago", "IdPedido").IsForeignKey);
+        Assert.Equal("None", Campo("Pedido", "IdEstado").FieldsNavigationSelected);
         Assert.Equal(new[] { "None" }, Campo("Pedido", "IdPedido").FieldsNavigation);
     }
 

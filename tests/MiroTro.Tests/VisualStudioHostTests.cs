@@ -56,6 +56,6 @@ public class VisualStudioHostTests
         string output = await RunHost("CurrentStep\nItems\nSelectedContexto.Tables\nClose\n", [SampleProject.Copy()]);
 
         Assert.Equal(new[] { "Tools > MiroTro Wizard", "Zenlaro Wizard Scaffold", "CurrentStep: 2", "0: Tienda - TiendaContext",
-            "0: LineaPedido", "1: Pago", "2: Pedido", "3: Producto" }, output.Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries));
+            "0: Estado", "1: LineaPedido", "2: Pago", "3: Pedido", "4: Producto", "5: Proveedor" }, output.Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries));
     }
 }

@@ -6,7 +6,7 @@ public partial class LineaPedido
 
     public int IdPedido { get; set; }
 
-    public int IdProducto { get; set; }
+    public int? IdProducto { get; set; }
 
     public int Cantidad { get; set; }
 
@@ -14,5 +14,5 @@ public partial class LineaPedido
 
     public virtual Pedido IdPedidoNavigation { get; set; } = null!;
 
-    public virtual Producto IdProductoNavigation { get; set; } = null!;
+    public virtual Producto? IdProductoNavigation { get; set; }
 }

@@ -4,6 +4,8 @@ namespace Tienda.Models;
 
 public partial class TiendaContext : DbContext
 {
+    public virtual DbSet<Estado> Estado { get; set; }
+
     public virtual DbSet<LineaPedido> LineaPedido { get; set; }
 
     public virtual DbSet<Pago> Pago { get; set; }
@@ -12,8 +14,15 @@ public partial class TiendaContext : DbContext
 
     public virtual DbSet<Producto> Producto { get; set; }
 
+    public virtual DbSet<Proveedor> Proveedor { get; set; }
+
     protected override void OnModelCreating(ModelBuilder modelBuilder)
     {
+        modelBuilder.Entity<Estado>(entity =>
+        {
+            entity.HasKey(e => e.IdEstado);
+        });
+
         modelBuilder.Entity<LineaPedido>(entity =>
         {
             entity.HasKey(e => e.IdLineaPedido);
@@ -37,6 +46,9 @@ public partial class TiendaContext : DbContext
             entity.HasKey(e => e.IdPedido);
 
             entity.Property(e => e.Cliente).HasMaxLength(80).HasComment("Nombre del cliente");
+
+            entity.HasOne(d => d.IdEstadoNavigation).WithMany(p => p.Pedido)
+                .HasForeignKey(d => d.IdEstado);
         });
 
         modelBuilder.Entity<Producto>(entity =>
