@@ -47,6 +47,7 @@ public class DataBinding : INotifyPropertyChanged
         get => _selectedTabla;
         set
         {
+            if (_selectedTabla is not null) _selectedTabla.TableSelected -= OnTableSelected;
             _selectedTabla = value;
             OnPropertyChanged(nameof(SelectedTabla));
             OnPropertyChanged(nameof(CanGoBack));
@@ -56,11 +57,8 @@ public class DataBinding : INotifyPropertyChanged
             if (_selectedTabla is not null)
             {
                 // Raises SelectedTabla again when the table reports a selection, so bindings on
-                // the table's members refresh.
-                _selectedTabla.TableSelected += (sender, e) =>
-                {
-                    OnPropertyChanged(nameof(SelectedTabla));
-                };
+                // the table's members refresh. Only the selected table holds the handler.
+                _selectedTabla.TableSelected += OnTableSelected;
             }
         }
     }
@@ -197,14 +195,20 @@ public class DataBinding : INotifyPropertyChanged
                 CurrentStep = 7;
                 OnPropertyChanged(nameof(CurrentStep));
                 OnPropertyChanged(nameof(IsNotGenerating));
-                if (SelectedTabla is null || SelectedContexto is null) return;
-                var generador = new GeneratePage(SelectedContexto, SelectedTabla);
-                generador.CrearArchivos();
-                this.extensibility.Shell().ShowPromptAsync("Blazor Pages Generated for " + SelectedTabla.Display, PromptOptions.OK, cancellationToken);
-                // After generation the wizard returns to the first step.
-                CurrentStep = 1;
-                OnPropertyChanged(nameof(CurrentStep));
-                OnPropertyChanged(nameof(IsNotGenerating));
+                try
+                {
+                    if (SelectedTabla is null || SelectedContexto is null) return;
+                    var generador = new GeneratePage(SelectedContexto, SelectedTabla);
+                    generador.CrearArchivos();
+                    await this.extensibility.Shell().ShowPromptAsync("Blazor Pages Generated for " + SelectedTabla.Display, PromptOptions.OK, cancellationToken);
+                }
+                finally
+                {
+                    // After generation, or a failure, the wizard returns to the first step.
+                    CurrentStep = 1;
+                    OnPropertyChanged(nameof(CurrentStep));
+                    OnPropertyChanged(nameof(IsNotGenerating));
+                }
             });
 
         // Clases is taken from SolutionAnalyzer only after AnalyzeSolution has run.
@@ -258,6 +262,8 @@ public class DataBinding : INotifyPropertyChanged
         }
         CurrentStep--;
     }
+
+    private void OnTableSelected(object? sender, EventArgs e) => OnPropertyChanged(nameof(SelectedTabla));
 
     public event PropertyChangedEventHandler PropertyChanged;
 

@@ -249,15 +249,15 @@ namespace MiroTro
 
             if (dbModelMethod == null) return null;
 
-            // Only the first Entity<T> call for the class is read; later blocks for the same
-            // entity are ignored.
+            // Every Entity<T> call for the class is read, each with the whole statement it starts,
+            // so calls chained on Entity<T>() are read as well as those inside its lambda.
             var modelBuilderInvocations = dbModelMethod.DescendantNodes()
                 .OfType<InvocationExpressionSyntax>()
                 .Where(i => i.Expression is MemberAccessExpressionSyntax memberAccess && memberAccess.Name.Identifier.Text == "Entity")
-                .FirstOrDefault(i => GetEntityName(i) == tabla.ClassName);
+                .Where(i => GetEntityName(i) == tabla.ClassName).ToList();
 
-            if (modelBuilderInvocations == null) return null;
-            AnalyzeModelBuilderInvocation(modelBuilderInvocations, navigationConfiguration);
+            if (modelBuilderInvocations.Count == 0) return null;
+            modelBuilderInvocations.ForEach(i => AnalyzeModelBuilderInvocation(i.FirstAncestorOrSelf<ExpressionStatementSyntax>()?.Expression as InvocationExpressionSyntax ?? i, navigationConfiguration));
 
             return navigationConfiguration;
         }
@@ -309,8 +309,7 @@ namespace MiroTro
 
         private static void AnalyzeDbContexts(string projectPath, ObservableCollection<Contexto> contextos)
         {
-            // Every exception is swallowed and the contexts found so far are kept. A failure in
-            // one file ends the whole scan.
+            // A failure in one file ends the whole scan and reaches the caller.
             try
             {
                 if (!File.Exists(projectPath))
@@ -399,10 +398,9 @@ namespace MiroTro
 
                             if (dbSetProperties.Count > 0)
                             {
-                                // The indexer throws KeyNotFoundException when no class with that
-                                // exact name was scanned, for example a qualified "Models.Order".
-                                // The catch above then stops the scan.
-                                contexto.Tables.AddRange(dbSetProperties.Select(o => new Table(contexto) { ClassName = o.Value, DBSetName = o.Key, TablePath = ClassFilenames[o.Value] }).ToList());
+                                // TablePath stays empty when no class with that exact name was
+                                // scanned, for example a qualified "Models.Order".
+                                contexto.Tables.AddRange(dbSetProperties.Select(o => new Table(contexto) { ClassName = o.Value, DBSetName = o.Key, TablePath = ClassFilenames.GetValueOrDefault(o.Value, "") }).ToList());
                             }
                         }
                         else
@@ -420,6 +418,7 @@ namespace MiroTro
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
@@ -478,8 +477,8 @@ namespace MiroTro
 
             var entityName = GetEntityName(invocation);
 
-            // This includes every call nested in the Entity block, in source order.
-            var descendantInvocations = invocation.DescendantNodes().OfType<InvocationExpressionSyntax>().ToList();
+            // This includes every call nested in the Entity block or chained on it, in source order.
+            var descendantInvocations = invocation.DescendantNodesAndSelf().OfType<InvocationExpressionSyntax>().ToList();
             foreach (var descendantNode in descendantInvocations)
             {
                 if (descendantNode.Expression is MemberAccessExpressionSyntax descendantMemberAccess)
@@ -531,11 +530,9 @@ namespace MiroTro
                     }
                     if (descendantMethodName == "HasOne")
                     {
-                        // Four parents up from HasOne(...) is the invocation two calls further
-                        // along, as in HasOne(...).WithMany(...).HasForeignKey(...). For a shorter
-                        // chain it is the enclosing statement or block, which the pattern still
-                        // searches.
-                        var method = descendantNode.Parent.Parent.Parent.Parent.ToString();
+                        // The statement that holds HasOne(...), as in
+                        // HasOne(...).WithMany(...).HasForeignKey(...), with or without the last call.
+                        var method = descendantNode.FirstAncestorOrSelf<StatementSyntax>()?.ToString();
                         if (method != null)
                         {
                             // Only WithMany with a lambda is matched. Group 3 is empty when
@@ -565,9 +562,10 @@ namespace MiroTro
         private static List<string> GetArgumentNames(InvocationExpressionSyntax? invocation)
         {
             if (invocation == null) return new List<string>(); ;
-            // The lambda body "x.Id" gives "Id". Arguments that are not lambdas are dropped.
+            // The lambda body "x.Id" gives "Id", and "new { x.Id, x.Line }" gives both. Arguments
+            // that are not lambdas are dropped.
             return invocation.ArgumentList.Arguments
-                .Select(arg => arg.Expression is LambdaExpressionSyntax lambda ? lambda.Body.ToString().Split(".")[1] : "")
+                .SelectMany(arg => arg.Expression is LambdaExpressionSyntax lambda ? lambda.Body.DescendantNodesAndSelf().OfType<MemberAccessExpressionSyntax>().Select(o => o.Name.Identifier.Text) : [])
                 .Where(name => !string.IsNullOrEmpty(name))
                 .ToList();
         }

@@ -5,19 +5,19 @@ namespace MiroTro
 	[DataContract]
 	public enum ePaso
 	{
-		[DataMember]
+		[EnumMember]
 		Contexto = 1,
-		[DataMember]
+		[EnumMember]
 		Tabla,
-		[DataMember]
+		[EnumMember]
 		Layout,
-		[DataMember]
+		[EnumMember]
 		Properties,
-		[DataMember]
+		[EnumMember]
 		ChildTables,
-		[DataMember]
+		[EnumMember]
 		ChildFields,
-		[DataMember]
+		[EnumMember]
 		ProgressBar
 	}
 }

@@ -5,13 +5,13 @@ namespace MiroTro
 	[DataContract]
 	public enum eScope
 	{
-		[DataMember]
+		[EnumMember]
 		Only_Grid,
-		[DataMember]
+		[EnumMember]
 		Grid_And_Edit,
-		[DataMember]
+		[EnumMember]
 		Only_Edit,
-		[DataMember]
+		[EnumMember]
 		None,
 	}
 }

@@ -5,16 +5,16 @@ namespace MiroTro
 	[DataContract]
 	public enum eTipoVariable
 	{
-		[DataMember]
+		[EnumMember]
 		Propiedad,
-		[DataMember]
+		[EnumMember]
 		Clase,
 		/// <summary>
-		/// DataMember keeps names as written, so the accented name is also the serialized one.
+		/// EnumMember keeps names as written, so the accented name is also the serialized one.
 		/// </summary>
-		[DataMember]
+		[EnumMember]
 		Navegación,
-		[DataMember]
+		[EnumMember]
 		Lista
 	}
 

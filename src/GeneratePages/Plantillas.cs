@@ -111,6 +111,7 @@ namespace {{Namespace}}.Pages.Mantenimientos
 
 		void loadDataAsync(LoadDataArgs args)
 		{
+			db?.Dispose();
 			db = new();
 
 			items = db.{{Tabla}}{{Include}}; 
@@ -136,7 +137,7 @@ namespace {{Namespace}}.Pages.Mantenimientos
 
 		async void RowDoubleClick()
 		{
-			await btnEditarAsync();
+			if (!ReadOnly) await btnEditarAsync();
 		}
 
 		async Task btnNuevoAsync()
@@ -255,6 +256,7 @@ namespace {{Namespace}}.Pages.Mantenimientos
 
 		void loadDataAsync(LoadDataArgs args)
 		{
+			db?.Dispose();
 			db = new();
 
 			items = db.{{Tabla}}{{Include}}.Where(o=> Parent!=null && o.{{IdFK}} == Parent.{{IdPadre}}); 
@@ -280,12 +282,13 @@ namespace {{Namespace}}.Pages.Mantenimientos
 
 		async void RowDoubleClick()
 		{
-			await btnEditarAsync();
+			if (!ReadOnly) await btnEditarAsync();
 		}
 
 		async Task btnNuevoAsync()
 		{
 #if !{{ReadOnly}}
+			if (Parent == null) return;
 			{{Tabla}} nuevo = new();
 			nuevo.{{IdFK}} = Parent.{{IdPadre}};
 
@@ -408,7 +411,7 @@ using System.Threading.Tasks;
 
 namespace {{Namespace}}.Pages.Mantenimientos
 {
-    public partial class {{ClassName}}Edit
+    public partial class {{ClassName}}Edit : IDisposable
     {
         [Parameter] public {{CarpetaModelo}}.{{Tabla}}? Item { get; set; }
 
@@ -428,6 +431,11 @@ namespace {{Namespace}}.Pages.Mantenimientos
         void btnCancelar()
         {
             dialogo.Close(null);
+        }
+
+        public void Dispose()
+        {
+            db?.Dispose();
         }
     }
 }

@@ -68,12 +68,17 @@ public class SolutionAnalyzerTests
     }
 
     [Theory]
-    [InlineData("entity.Property(e => e.Nombre).HasMaxLength(30);", "Nombre", 30, null, null)]
-    [InlineData("entity.Property(e => e.Nombre).HasComment(\"Nombre completo\");", "Nombre", null, "Nombre completo", null)]
+    [InlineData("entity.Property(e => e.Nombre).HasMaxLength(30);", "Nombre", 30, null, "")]
+    [InlineData("entity.Property(e => e.Nombre).HasComment(\"Nombre completo\");", "Nombre", null, "Nombre completo", "")]
     [InlineData("entity.HasOne(d => d.IdGrupoNavigation).WithMany(p => p.Alumno).HasForeignKey(d => d.IdGrupo);", "IdGrupo", null, null, "IdGrupoNavigation")]
     [InlineData("entity.HasOne(d => d.IdGrupoNavigation).WithMany(p => p.Alumno);", "IdGrupo", null, null, "IdGrupoNavigation")]
-    public void AnalyzeSolution_ReadsTheFluentPatterns(string configuracion, string campo, int? maxLength, string? comentario, string? navegacion)
+    [InlineData("entity.HasOne(d => d.IdGrupoNavigation).WithMany(p => p.Alumno).HasForeignKey(d => d.IdGrupo); entity.HasOne(d => d.IdTutorNavigation).WithMany(p => p.Tutorado);", "IdGrupo", null, null, "IdGrupoNavigation,IdTutorNavigation")]
+    [InlineData("entity.HasKey(e => new { e.IdAlumno, e.IdGrupo });", "IdGrupo", null, null, "")]
+    // Calls chained on Entity<T>(), outside a lambda.
+    [InlineData("modelBuilder.Entity<Alumno>().Property(e => e.IdGrupo).HasComment(\"Grupo\"); modelBuilder.Entity<Alumno>().HasOne(d => d.IdGrupoNavigation).WithMany(p => p.Alumno).HasForeignKey(d => d.IdGrupo);", "IdGrupo", null, "Grupo", "IdGrupoNavigation")]
+    public void AnalyzeSolution_ReadsTheFluentPatterns(string configuracion, string campo, int? maxLength, string? comentario, string navegaciones)
     {
+        if (!configuracion.StartsWith("modelBuilder")) configuracion = $"modelBuilder.Entity<Alumno>(entity => {{ {configuracion} }});";
         string carpeta = Directory.CreateTempSubdirectory("escuela").FullName;
         File.WriteAllText(Path.Combine(carpeta, "Escuela.csproj"), "<Project Sdk=\"Microsoft.NET.Sdk\" />");
         File.WriteAllText(Path.Combine(carpeta, "Modelos.cs"), $$"""
@@ -84,22 +89,24 @@ public class SolutionAnalyzerTests
             {
                 public DbSet<Alumno> Alumno { get; set; }
                 public DbSet<Grupo> Grupo { get; set; }
+                public DbSet<Otro.Cliente> Cliente { get; set; }
                 protected override void OnModelCreating(ModelBuilder modelBuilder)
                 {
-                    modelBuilder.Entity<Alumno>(entity =>
-                    {
-                        {{configuracion}}
-                    });
+                    {{configuracion}}
                 }
             }
             """);
 
-        var alumno = SolutionAnalyzer.AnalyzeSolution(Path.Combine(carpeta, "Escuela.csproj")).Single().Tables.First();
+        var tablas = SolutionAnalyzer.AnalyzeSolution(Path.Combine(carpeta, "Escuela.csproj")).Single().Tables;
+        // A DbSet of a class that was not scanned is listed, and the scan goes on.
+        Assert.Equal(new[] { "Alumno", "Grupo", "Cliente" }, tablas.Select(o => o.Display));
+        var alumno = tablas.First();
         var field = alumno.Fields.Single(o => o.Name == campo);
 
         Assert.Equal(maxLength ?? 0, field.MaxLength);
         Assert.Equal(comentario, alumno.DescriptionProperties.GetValueOrDefault(campo));
-        Assert.Equal(navegacion, alumno.Relations.SingleOrDefault()?.Navigation);
+        Assert.Equal(navegaciones, string.Join(",", alumno.Relations.Select(o => o.Navigation)));
+        Assert.Equal(configuracion.Contains("HasKey"), field.IsPrimaryKey);
         // Without HasForeignKey or [ForeignKey] the relation has no key, so the field is no foreign key.
         Assert.Equal(configuracion.Contains("HasForeignKey"), field.IsForeignKey);
     }

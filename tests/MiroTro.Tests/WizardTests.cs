@@ -1,3 +1,4 @@
+using System.Runtime.Serialization;
 using Microsoft.VisualStudio.Extensibility.UI;
 using MiroTro.GeneratePages;
 
@@ -60,6 +61,19 @@ public class WizardTests
         wizard.SelectedTabla.ChildList.ForEach(o => o.IsChecked = true);
         wizard.SelectedTabla.ChildListSelected = wizard.SelectedTabla.ChildListChecked[0];
         Assert.Equal("LineaPedido", wizard.SelectedTabla.SubTableSelected?.ClassName);
+    }
+
+    [Fact]
+    public void Enums_KeepTheirValuesThroughTheDataContract()
+    {
+        foreach (Enum valor in new Enum[] { ePaso.Tabla, eScope.Only_Edit, eTipoVariable.Navegación })
+        {
+            var serializador = new DataContractSerializer(valor.GetType());
+            var xml = new MemoryStream();
+            serializador.WriteObject(xml, valor);
+            xml.Position = 0;
+            Assert.Equal(valor, serializador.ReadObject(xml));
+        }
     }
 
     [Fact]
