@@ -20,12 +20,12 @@ public class DataBinding : INotifyPropertyChanged
     private readonly VisualStudioExtensibility extensibility;
     private Contexto _selectedContexto;
     private Table _selectedTabla;
-    private int _currentStep = 1;
+    private int _currentStep = (int)ePaso.Contexto;
     /// <summary>
     /// Stays 5 until a layout is chosen. Simple sets it to 4, while Hierarchical and Details set it
     /// to 6. CanGoForward reads it, so change it before raising CanGoForward.
     /// </summary>
-    private int NumPasos = 5;
+    private int NumPasos = (int)ePaso.ChildTables;
 
     [DataMember]
     public ObservableCollection<Contexto> Items { get; } = new();
@@ -78,11 +78,11 @@ public class DataBinding : INotifyPropertyChanged
     }
 
     [DataMember]
-    public bool CanGoBack => CurrentStep > 1;
+    public bool CanGoBack => CurrentStep > (int)ePaso.Contexto;
 
     [DataMember]
     public bool CanGoForward => CurrentStep < NumPasos
-        && (SelectedTabla is not null && (SelectedTabla.Layout != eLayout.Simple || CurrentStep < 4));
+        && (SelectedTabla is not null && (SelectedTabla.Layout != eLayout.Simple || CurrentStep < (int)ePaso.Properties));
 
     [DataMember]
     public bool NotCanGoForward => !CanGoForward;
@@ -92,7 +92,7 @@ public class DataBinding : INotifyPropertyChanged
     /// sets it.
     /// </summary>
     [DataMember]
-    public bool IsNotGenerating => (CurrentStep != 7);
+    public bool IsNotGenerating => (CurrentStep != (int)ePaso.ProgressBar);
 
     [DataMember]
     public Dictionary<string, Dictionary<string, (string baseClas, SyntaxKind Keyword, Atributos atributos)>> Clases { get; set; } = new();
@@ -156,13 +156,13 @@ public class DataBinding : INotifyPropertyChanged
                 {
                     SelectedTabla.Layout = eLayout.Simple;
                     // NumPasos is set before the notifications because CanGoForward depends on it.
-                    NumPasos = 4;
+                    NumPasos = (int)ePaso.Properties;
                     OnPropertyChanged(nameof(CanGoForward));
                     OnPropertyChanged(nameof(NotCanGoForward));
                 }
                 // Jumps straight to step 4. If no table is selected, CanGoForward is false and the
                 // step stays where it is.
-                if (CanGoForward) CurrentStep = 4;
+                if (CanGoForward) CurrentStep = (int)ePaso.Properties;
             });
         HierarchicalCommand = new AsyncCommand(
             async (parameter, cancellationToken) =>
@@ -170,11 +170,11 @@ public class DataBinding : INotifyPropertyChanged
                 if (SelectedTabla is not null)
                 {
                     SelectedTabla.Layout = eLayout.Hierarchical;
-                    NumPasos = 6;
+                    NumPasos = (int)ePaso.ChildFields;
                     OnPropertyChanged(nameof(CanGoForward));
                     OnPropertyChanged(nameof(NotCanGoForward));
                 }
-                if (CanGoForward) CurrentStep = 4;
+                if (CanGoForward) CurrentStep = (int)ePaso.Properties;
             });
         DetailsCommand = new AsyncCommand(
             async (parameter, cancellationToken) =>
@@ -182,17 +182,17 @@ public class DataBinding : INotifyPropertyChanged
                 if (SelectedTabla is not null)
                 {
                     SelectedTabla.Layout = eLayout.Details;
-                    NumPasos = 6;
+                    NumPasos = (int)ePaso.ChildFields;
                     OnPropertyChanged(nameof(CanGoForward));
                     OnPropertyChanged(nameof(NotCanGoForward));
                 }
-                if (CanGoForward) CurrentStep = 4;
+                if (CanGoForward) CurrentStep = (int)ePaso.Properties;
             });
         GenerateCommand = new AsyncCommand(
             async (parameter, cancellationToken) =>
             {
                 // Step 7 makes IsNotGenerating false while the files are written.
-                CurrentStep = 7;
+                CurrentStep = (int)ePaso.ProgressBar;
                 OnPropertyChanged(nameof(CurrentStep));
                 OnPropertyChanged(nameof(IsNotGenerating));
                 try
@@ -205,7 +205,7 @@ public class DataBinding : INotifyPropertyChanged
                 finally
                 {
                     // After generation, or a failure, the wizard returns to the first step.
-                    CurrentStep = 1;
+                    CurrentStep = (int)ePaso.Contexto;
                     OnPropertyChanged(nameof(CurrentStep));
                     OnPropertyChanged(nameof(IsNotGenerating));
                 }
@@ -215,7 +215,7 @@ public class DataBinding : INotifyPropertyChanged
         Items = SolutionAnalyzer.AnalyzeSolution(projectPath);
         Clases = SolutionAnalyzer.Clases;
 
-        CurrentStep = 1;
+        CurrentStep = (int)ePaso.Contexto;
 
         // Preselect the first context and its first table, so Next works without a click.
         if (Items.Count > 0) SelectedContexto = Items[0];
@@ -231,17 +231,17 @@ public class DataBinding : INotifyPropertyChanged
 
     private void StepForward()
     {
-        if (CurrentStep == 1)
+        if (CurrentStep == (int)ePaso.Contexto)
         {
             // se vuelve a seleccionar la primera tabla del contexto para que notifique el cambio
             if (SelectedContexto is not null && SelectedContexto.Tables.Count > 0) SelectedTabla = SelectedContexto.Tables[0];
         }
-        else if (CurrentStep == 2)
+        else if (CurrentStep == (int)ePaso.Tabla)
         {
             // With no table selected, the general increment below still runs.
             if (SelectedTabla is not null)
             {
-                CurrentStep = 3;
+                CurrentStep = (int)ePaso.Layout;
                 return;
             }
         }
@@ -252,11 +252,11 @@ public class DataBinding : INotifyPropertyChanged
     private void StepBack()
     {
         // From step 4, going back skips step 3 and lands on step 2 when a table is selected.
-        if (CurrentStep == 4)
+        if (CurrentStep == (int)ePaso.Properties)
         {
             if (SelectedTabla is not null)
             {
-                CurrentStep = 2;
+                CurrentStep = (int)ePaso.Tabla;
                 return;
             }
         }
