@@ -95,7 +95,7 @@ public class DataBinding : INotifyPropertyChanged
     public bool IsNotGenerating => (CurrentStep != (int)ePaso.ProgressBar);
 
     [DataMember]
-    public Dictionary<string, Dictionary<string, (string baseClas, SyntaxKind Keyword, Atributos atributos)>> Clases { get; set; } = new();
+    public Dictionary<string, Dictionary<string, (string Type, SyntaxKind Kind, Atributos Atributos)>> Clases { get; set; } = new();
 
     private eScope _ScopeHeader = eScope.Grid_And_Edit;
 

@@ -17,7 +17,7 @@ namespace MiroTro
         /// its attributes. An entry is replaced whole when the same class name is scanned again;
         /// nothing is ever removed.
         /// </summary>
-        public static Dictionary<string, Dictionary<string, (string, SyntaxKind, Atributos)>> Clases { get; set; } = new Dictionary<string, Dictionary<string, (string, SyntaxKind, Atributos)>>();
+        public static Dictionary<string, Dictionary<string, (string Type, SyntaxKind Kind, Atributos Atributos)>> Clases { get; set; } = new Dictionary<string, Dictionary<string, (string Type, SyntaxKind Kind, Atributos Atributos)>>();
 
         public static ObservableCollection<Contexto> AnalyzeSolution(string ProjectPath)
         {
@@ -48,9 +48,9 @@ namespace MiroTro
                         var field = table.Fields.FirstOrDefault(o => o.Name == campo.Key);
                         if (field != null)
                         {
-                            if (!string.IsNullOrEmpty(campo.Value.Item3?.ForeignKey))
+                            if (!string.IsNullOrEmpty(campo.Value.Atributos?.ForeignKey))
                             {
-                                var fieldFk = table.Fields.FirstOrDefault(o => o.Name == campo.Value.Item3?.ForeignKey);
+                                var fieldFk = table.Fields.FirstOrDefault(o => o.Name == campo.Value.Atributos?.ForeignKey);
                                 if (fieldFk != null)
                                 {
                                     fieldFk.IsForeignKey = true;
@@ -58,14 +58,14 @@ namespace MiroTro
                             }
                             // A property is only ever promoted to a key. A key already set by
                             // HasKey is never cleared by the attributes.
-                            if (!field.IsPrimaryKey && field.IsPrimaryKey != (campo.Value.Item3?.IsKey ?? false)) field.IsPrimaryKey = campo.Value.Item3?.IsKey ?? false;
+                            if (!field.IsPrimaryKey && field.IsPrimaryKey != (campo.Value.Atributos?.IsKey ?? false)) field.IsPrimaryKey = campo.Value.Atributos?.IsKey ?? false;
                             if (field.Header != (table.DescriptionProperties?.GetValueOrDefault(campo.Key) ?? campo.Key.ToString().Humanize().Humanize()))
                             {
                                 field.Header = (table.DescriptionProperties?.GetValueOrDefault(campo.Key) ?? campo.Key.ToString().Humanize().Humanize());
                             }
                             // Only a missing length is replaced: 0, or null for a table with no
                             // fluent configuration.
-                            if ((field.MaxLength ?? 0) == 0) field.MaxLength = campo.Value.Item3?.MaxLength;
+                            if ((field.MaxLength ?? 0) == 0) field.MaxLength = campo.Value.Atributos?.MaxLength;
                         }
                         else
                         {
@@ -75,18 +75,18 @@ namespace MiroTro
                             field = new Field(table)
                             {
                                 Name = campo.Key,
-                                Type = campo.Value.Item1,
+                                Type = campo.Value.Type,
                                 Header = table.DescriptionProperties?.GetValueOrDefault(campo.Key) ?? campo.Key.ToString().Humanize().Humanize(),
-                                MaxLength = campo.Value.Item3?.MaxLength,
-                                TipoVariable = campo.Value.Item2 switch
+                                MaxLength = campo.Value.Atributos?.MaxLength,
+                                TipoVariable = campo.Value.Kind switch
                                 {
-                                    SyntaxKind.IdentifierName when Clases.ContainsKey(contexto.ProjectName + '-' + campo.Value.Item1) => eTipoVariable.Navegación,
+                                    SyntaxKind.IdentifierName when Clases.ContainsKey(contexto.ProjectName + '-' + campo.Value.Type) => eTipoVariable.Navegación,
                                     SyntaxKind.GenericName => eTipoVariable.Lista,
                                     _ => eTipoVariable.Propiedad
                                 },
-                                IsForeignKey = campo.Value.Item3?.ForeignKey == campo.Key,
-                                IsPrimaryKey = campo.Value.Item3?.IsKey ?? false,
-                                Scope = campo.Key.ToLower().StartsWith("id") && campo.Value.Item3?.ForeignKey != campo.Key ? eScope.Only_Grid : eScope.Grid_And_Edit
+                                IsForeignKey = campo.Value.Atributos?.ForeignKey == campo.Key,
+                                IsPrimaryKey = campo.Value.Atributos?.IsKey ?? false,
+                                Scope = campo.Key.ToLower().StartsWith("id") && campo.Value.Atributos?.ForeignKey != campo.Key ? eScope.Only_Grid : eScope.Grid_And_Edit
                             };
                             table.Fields.Add(field);
                         }
@@ -96,14 +96,14 @@ namespace MiroTro
                         {
                             // PrimaryKeys is null when no Entity<T> block was found, so attribute
                             // keys are then recorded only on the Field.
-                            if (campo.Value.Item3?.IsKey ?? false) table.PrimaryKeys?.Add(campo.Key);
+                            if (campo.Value.Atributos?.IsKey ?? false) table.PrimaryKeys?.Add(campo.Key);
                         }
                         //longitud maxima del campo
                         if (!(table.HasMaxLength?.ContainsKey(campo.Key) ?? false))
                         {
                             // A null length also passes this check and is stored as 0. The
                             // ContainsKey guard above keeps Add from throwing on a duplicate name.
-                            if (campo.Value.Item3?.MaxLength != 0) table.HasMaxLength?.Add(campo.Key, campo.Value.Item3?.MaxLength ?? 0);
+                            if (campo.Value.Atributos?.MaxLength != 0) table.HasMaxLength?.Add(campo.Key, campo.Value.Atributos?.MaxLength ?? 0);
                         }
 
                     }
@@ -132,8 +132,8 @@ namespace MiroTro
                         {
                             // Values from the fluent chain win; an attribute only fills an empty
                             // slot.
-                            if (string.IsNullOrEmpty(relation.NavigationInverse)) relation.NavigationInverse = campo.Value.Item3?.InverseProperty ?? "";
-                            if (string.IsNullOrEmpty(relation.ForeignKey)) relation.ForeignKey = campo.Value.Item3?.ForeignKey ?? "";
+                            if (string.IsNullOrEmpty(relation.NavigationInverse)) relation.NavigationInverse = campo.Value.Atributos?.InverseProperty ?? "";
+                            if (string.IsNullOrEmpty(relation.ForeignKey)) relation.ForeignKey = campo.Value.Atributos?.ForeignKey ?? "";
                             var field = table.Fields.FirstOrDefault(o => o.Name == relation.ForeignKey);
                             if (field != null)
                             {
@@ -144,7 +144,7 @@ namespace MiroTro
                                     // This is the navigation's declared type text, for example
                                     // "Customer" (also for "Customer?"). It must equal a table's
                                     // ClassName exactly.
-                                    string typeNavigation = camposForenkeys[campo.Key].Item1;
+                                    string typeNavigation = camposForenkeys[campo.Key].Type;
                                     var tableNavigation = contexto.Tables.FirstOrDefault(o => o.ClassName == typeNavigation);
                                     // The target table's plain, non-key columns are offered as the
                                     // display column for the foreign key.
@@ -195,12 +195,12 @@ namespace MiroTro
                         var field = new Field(table)
                         {
                             Name = campo.Key,
-                            Type = campo.Value.Item1,
+                            Type = campo.Value.Type,
                             Header = table.DescriptionProperties?.GetValueOrDefault(campo.Key) ?? campo.Key.ToString().Humanize().Humanize(),
                             MaxLength = table.HasMaxLength?.GetValueOrDefault(campo.Key),
-                            TipoVariable = campo.Value.Item2 switch
+                            TipoVariable = campo.Value.Kind switch
                             {
-                                SyntaxKind.IdentifierName when Clases.ContainsKey(contexto.ProjectName + '-' + campo.Value.Item1) => eTipoVariable.Navegación,
+                                SyntaxKind.IdentifierName when Clases.ContainsKey(contexto.ProjectName + '-' + campo.Value.Type) => eTipoVariable.Navegación,
                                 SyntaxKind.GenericName => eTipoVariable.Lista,
                                 _ => eTipoVariable.Propiedad
                             },
@@ -451,9 +451,9 @@ namespace MiroTro
             return dbSetProperties;
         }
 
-        private static Dictionary<string, (string, SyntaxKind, Atributos)> GetEntityProperties(ClassDeclarationSyntax classDeclaration)
+        private static Dictionary<string, (string Type, SyntaxKind Kind, Atributos Atributos)> GetEntityProperties(ClassDeclarationSyntax classDeclaration)
         {
-            Dictionary<string, (string, SyntaxKind, Atributos)> dbSetProperties = new();
+            Dictionary<string, (string Type, SyntaxKind Kind, Atributos Atributos)> dbSetProperties = new();
             var properties = classDeclaration.Members.OfType<PropertyDeclarationSyntax>();
             foreach (var property in properties)
             {
