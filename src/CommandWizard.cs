@@ -105,7 +105,7 @@ internal class CommandWizard : Command
          
             // The dialog result is not used; the wizard content does its own work while the window
             // is open.
-            DialogResult result = await this.Extensibility.Shell().ShowDialogAsync(control, "Zenlaro Wizard Scaffold", DialogOption.Close, cancellationToken);
+            await this.Extensibility.Shell().ShowDialogAsync(control, "Zenlaro Wizard Scaffold", DialogOption.Close, cancellationToken);
         }
         catch (Exception ex)
         {

@@ -59,9 +59,9 @@ namespace MiroTro
                             // A property is only ever promoted to a key. A key already set by
                             // HasKey is never cleared by the attributes.
                             if (!field.IsPrimaryKey && field.IsPrimaryKey != (campo.Value.Atributos?.IsKey ?? false)) field.IsPrimaryKey = campo.Value.Atributos?.IsKey ?? false;
-                            if (field.Header != (table.DescriptionProperties?.GetValueOrDefault(campo.Key) ?? campo.Key.ToString().Humanize().Humanize()))
+                            if (field.Header != (table.DescriptionProperties?.GetValueOrDefault(campo.Key) ?? campo.Key.Humanize().Humanize()))
                             {
-                                field.Header = (table.DescriptionProperties?.GetValueOrDefault(campo.Key) ?? campo.Key.ToString().Humanize().Humanize());
+                                field.Header = (table.DescriptionProperties?.GetValueOrDefault(campo.Key) ?? campo.Key.Humanize().Humanize());
                             }
                             // Only a missing length is replaced: 0, or null for a table with no
                             // fluent configuration.
@@ -76,7 +76,7 @@ namespace MiroTro
                             {
                                 Name = campo.Key,
                                 Type = campo.Value.Type,
-                                Header = table.DescriptionProperties?.GetValueOrDefault(campo.Key) ?? campo.Key.ToString().Humanize().Humanize(),
+                                Header = table.DescriptionProperties?.GetValueOrDefault(campo.Key) ?? campo.Key.Humanize().Humanize(),
                                 MaxLength = campo.Value.Atributos?.MaxLength,
                                 TipoVariable = campo.Value.Kind switch
                                 {
@@ -196,7 +196,7 @@ namespace MiroTro
                         {
                             Name = campo.Key,
                             Type = campo.Value.Type,
-                            Header = table.DescriptionProperties?.GetValueOrDefault(campo.Key) ?? campo.Key.ToString().Humanize().Humanize(),
+                            Header = table.DescriptionProperties?.GetValueOrDefault(campo.Key) ?? campo.Key.Humanize().Humanize(),
                             MaxLength = table.HasMaxLength?.GetValueOrDefault(campo.Key),
                             TipoVariable = campo.Value.Kind switch
                             {
@@ -473,10 +473,6 @@ namespace MiroTro
         {
             if (invocation.Expression is not MemberAccessExpressionSyntax memberAccess) return;
 
-            string methodName = memberAccess.Name.Identifier.Text;
-
-            var entityName = GetEntityName(invocation);
-
             // This includes every call nested in the Entity block or chained on it, in source order.
             var descendantInvocations = invocation.DescendantNodesAndSelf().OfType<InvocationExpressionSyntax>().ToList();
             foreach (var descendantNode in descendantInvocations)
@@ -561,7 +557,7 @@ namespace MiroTro
         }
         private static List<string> GetArgumentNames(InvocationExpressionSyntax? invocation)
         {
-            if (invocation == null) return new List<string>(); ;
+            if (invocation == null) return new List<string>();
             // The lambda body "x.Id" gives "Id", and "new { x.Id, x.Line }" gives both. Arguments
             // that are not lambdas are dropped.
             return invocation.ArgumentList.Arguments

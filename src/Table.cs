@@ -69,7 +69,7 @@ namespace MiroTro
 				{
 					// A sub-table with this ClassName already in SubTables keeps its entry, and
 					// the fresh clone is then held only in SubTableSelected.
-					SubTableSelected = CloneSubTable(SubTableSelectedOriginal); ;
+					SubTableSelected = CloneSubTable(SubTableSelectedOriginal);
 					if (!SubTables.Any(o => o.ClassName == SubTableSelectedOriginal.ClassName))
 					{
 						SubTables.Add(SubTableSelected);
