@@ -453,7 +453,7 @@ namespace MiroTro
 
         private static Dictionary<string, (string Type, SyntaxKind Kind, Atributos Atributos)> GetEntityProperties(ClassDeclarationSyntax classDeclaration)
         {
-            Dictionary<string, (string Type, SyntaxKind Kind, Atributos Atributos)> dbSetProperties = new();
+            Dictionary<string, (string Type, SyntaxKind Kind, Atributos Atributos)> entityProperties = new();
             var properties = classDeclaration.Members.OfType<PropertyDeclarationSyntax>();
             foreach (var property in properties)
             {
@@ -464,9 +464,9 @@ namespace MiroTro
                 // predefined types, giving Propiedad. A nullable type such as "Customer?" or
                 // "int?" is read by its element type.
                 var type = property.Type is NullableTypeSyntax nullable ? nullable.ElementType : property.Type;
-                dbSetProperties[property.Identifier.Text] = (type.ToString(), type.Kind(), new Atributos(property.AttributeLists));
+                entityProperties[property.Identifier.Text] = (type.ToString(), type.Kind(), new Atributos(property.AttributeLists));
             }
-            return dbSetProperties;
+            return entityProperties;
         }
 
         private static void AnalyzeModelBuilderInvocation(InvocationExpressionSyntax invocation, NavigationConfiguration navigationConfiguration)

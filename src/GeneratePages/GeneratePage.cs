@@ -157,11 +157,11 @@ namespace MiroTro.GeneratePages
                     sb = new StringBuilder();
                     foreach (var item in SubGrids)
                     {
-                        string plantilla2 = Plantillas.GridTabItem;
-                        plantilla2 = plantilla2.Replace("{{Header}}", item.Display);
-                        plantilla2 = plantilla2.Replace("{{Subgrid}}", CrearSubGrid(item, eLayout));
+                        string plantillaTabItem = Plantillas.GridTabItem;
+                        plantillaTabItem = plantillaTabItem.Replace("{{Header}}", item.Display);
+                        plantillaTabItem = plantillaTabItem.Replace("{{Subgrid}}", CrearSubGrid(item, eLayout));
 
-                        sb.AppendLine(plantilla2);
+                        sb.AppendLine(plantillaTabItem);
                     }
 
                     //line break and remove dont break space
@@ -169,21 +169,21 @@ namespace MiroTro.GeneratePages
 
                     // The tab items are wrapped in one GridTabs block first. That block then fills
                     // {{Tabs}} in the same way a single child tag does.
-                    string plantilla3 = Plantillas.GridTabs;
-                    plantilla3 = plantilla3.Replace("{{GridTabItem}}", sb.ToString());
+                    string plantillaTabs = Plantillas.GridTabs;
+                    plantillaTabs = plantillaTabs.Replace("{{GridTabItem}}", sb.ToString());
 
                     switch (eLayout)
                     {
                         case eLayout.Hierarchical:
                             subplantilla = Plantillas.GridTemplate;
                             plantilla = plantilla.Replace("{{GridDetails}}", "");
-                            subplantilla = subplantilla.Replace("{{Tabs}}", plantilla3);
+                            subplantilla = subplantilla.Replace("{{Tabs}}", plantillaTabs);
                             plantilla = plantilla.Replace("{{Template}}", subplantilla);
                             break;
                         case eLayout.Details:
                             subplantilla = Plantillas.GridDetails;
                             plantilla = plantilla.Replace("{{Template}}", "");
-                            subplantilla = subplantilla.Replace("{{Tabs}}", plantilla3);
+                            subplantilla = subplantilla.Replace("{{Tabs}}", plantillaTabs);
                             plantilla = plantilla.Replace("{{GridDetails}}", subplantilla);
                             break;
                         default:
