@@ -310,58 +310,64 @@ namespace MiroTro
         private static void AnalyzeDbContexts(string projectPath, ObservableCollection<Contexto> contextos)
         {
             // A failure in one file ends the whole scan and reaches the caller.
-            try
+            if (!File.Exists(projectPath))
+                return;
+
+            string projectDirectory = Path.GetDirectoryName(projectPath);
+            // SearchOption.AllDirectories also picks up .cs files under bin and obj.
+            string[] files = Directory.GetFiles(projectDirectory, "*.cs", SearchOption.AllDirectories);
+
+            // TryAdd keeps the first file that declares a class name, so partial classes or
+            // same-named classes all map to that file.
+            Dictionary<string, string> ClassFilenames = new();
+            string ProyectName = Path.GetFileNameWithoutExtension(projectPath);
+            foreach (string file in files)
             {
-                if (!File.Exists(projectPath))
-                    return;
+                string code = File.ReadAllText(file);
 
-                string projectDirectory = Path.GetDirectoryName(projectPath);
-                // SearchOption.AllDirectories also picks up .cs files under bin and obj.
-                string[] files = Directory.GetFiles(projectDirectory, "*.cs", SearchOption.AllDirectories);
+                var tree = CSharpSyntaxTree.ParseText(code);
+                var root = tree.GetCompilationUnitRoot();
 
-                // TryAdd keeps the first file that declares a class name, so partial classes or
-                // same-named classes all map to that file.
-                Dictionary<string, string> ClassFilenames = new();
-                string ProyectName = Path.GetFileNameWithoutExtension(projectPath);
-                foreach (string file in files)
+                var classDeclarations = root.DescendantNodes().OfType<ClassDeclarationSyntax>();
+                foreach (var classDeclaration in classDeclarations)
                 {
-                    string code = File.ReadAllText(file);
-
-                    var tree = CSharpSyntaxTree.ParseText(code);
-                    var root = tree.GetCompilationUnitRoot();
-
-                    var classDeclarations = root.DescendantNodes().OfType<ClassDeclarationSyntax>();
-                    foreach (var classDeclaration in classDeclarations)
-                    {
-                        ClassFilenames.TryAdd(classDeclaration.Identifier.Text, file);
-                    }
+                    ClassFilenames.TryAdd(classDeclaration.Identifier.Text, file);
                 }
-                // This is a second pass because a DbSet's entity may be declared in a file read
-                // after the context.
-                foreach (string file in files)
+            }
+            // This is a second pass because a DbSet's entity may be declared in a file read
+            // after the context.
+            foreach (string file in files)
+            {
+                string code = File.ReadAllText(file);
+
+                var tree = CSharpSyntaxTree.ParseText(code);
+                var root = tree.GetCompilationUnitRoot();
+
+                var classDeclarations = root.DescendantNodes().OfType<ClassDeclarationSyntax>();
+
+                foreach (var classDeclaration in classDeclarations)
                 {
-                    string code = File.ReadAllText(file);
-
-                    var tree = CSharpSyntaxTree.ParseText(code);
-                    var root = tree.GetCompilationUnitRoot();
-
-                    var classDeclarations = root.DescendantNodes().OfType<ClassDeclarationSyntax>();
-
-                    foreach (var classDeclaration in classDeclarations)
+                    if (IsDbContextClass(classDeclaration))
                     {
-                        if (IsDbContextClass(classDeclaration))
+                        // A context declared more than once, for example as a partial class,
+                        // reuses one Contexto and adds tables again.
+                        var contexto = contextos.FirstOrDefault(o => o.ProjectName == ProyectName && o.ClassName == classDeclaration.Identifier.Text);
+                        var Namespace = string.Empty;
+                        var ModelosFolder = string.Empty;
+                        if (contexto == null)
                         {
-                            // A context declared more than once, for example as a partial class,
-                            // reuses one Contexto and adds tables again.
-                            var contexto = contextos.FirstOrDefault(o => o.ProjectName == ProyectName && o.ClassName == classDeclaration.Identifier.Text);
-                            var Namespace = string.Empty;
-                            var ModelosFolder = string.Empty;
-                            if (contexto == null)
+                            // "Shop.Models.Data" gives Namespace "Shop" and ModelFolder
+                            // "Models"; later segments are dropped. A file-scoped namespace is
+                            // preferred over a block one.
+                            var _nameSpace = root.DescendantNodes().OfType<FileScopedNamespaceDeclarationSyntax>().FirstOrDefault()?.Name.ToString();
+                            if (_nameSpace?.Contains(".") ?? false)
                             {
-                                // "Shop.Models.Data" gives Namespace "Shop" and ModelFolder
-                                // "Models"; later segments are dropped. A file-scoped namespace is
-                                // preferred over a block one.
-                                var _nameSpace = root.DescendantNodes().OfType<FileScopedNamespaceDeclarationSyntax>().FirstOrDefault()?.Name.ToString();
+                                Namespace = _nameSpace?.Split(".")[0] ?? "";
+                                ModelosFolder = _nameSpace?.Split(".")[1] ?? "";
+                            }
+                            else
+                            {
+                                _nameSpace = root.DescendantNodes().OfType<NamespaceDeclarationSyntax>().FirstOrDefault()?.Name.ToString();
                                 if (_nameSpace?.Contains(".") ?? false)
                                 {
                                     Namespace = _nameSpace?.Split(".")[0] ?? "";
@@ -369,56 +375,43 @@ namespace MiroTro
                                 }
                                 else
                                 {
-                                    _nameSpace = root.DescendantNodes().OfType<NamespaceDeclarationSyntax>().FirstOrDefault()?.Name.ToString();
-                                    if (_nameSpace?.Contains(".") ?? false)
-                                    {
-                                        Namespace = _nameSpace?.Split(".")[0] ?? "";
-                                        ModelosFolder = _nameSpace?.Split(".")[1] ?? "";
-                                    }
-                                    else
-                                    {
-                                        Namespace = _nameSpace ?? "";
-                                        ModelosFolder = "";
-                                    }
-
+                                    Namespace = _nameSpace ?? "";
+                                    ModelosFolder = "";
                                 }
-                                contexto = new Contexto
-                                {
-                                    ProjectName = ProyectName,
-                                    ProjectPath = projectPath,
-                                    Namespace = Namespace,
-                                    ModelFolder = ModelosFolder,
-                                    ClassName = classDeclaration.Identifier.Text,
-                                    ClassPath = file,
-                                };
-                                contextos.Add(contexto);
+
                             }
-
-                            var dbSetProperties = GetDbSetProperties(classDeclaration);
-
-                            if (dbSetProperties.Count > 0)
+                            contexto = new Contexto
                             {
-                                // TablePath stays empty when no class with that exact name was
-                                // scanned, for example a qualified "Models.Order".
-                                contexto.Tables.AddRange(dbSetProperties.Select(o => new Table(contexto) { ClassName = o.Value, DBSetName = o.Key, TablePath = ClassFilenames.GetValueOrDefault(o.Value, "") }).ToList());
-                            }
+                                ProjectName = ProyectName,
+                                ProjectPath = projectPath,
+                                Namespace = Namespace,
+                                ModelFolder = ModelosFolder,
+                                ClassName = classDeclaration.Identifier.Text,
+                                ClassPath = file,
+                            };
+                            contextos.Add(contexto);
                         }
-                        else
+
+                        var dbSetProperties = GetDbSetProperties(classDeclaration);
+
+                        if (dbSetProperties.Count > 0)
                         {
-                            // Every class that is not a context and has properties is recorded,
-                            // not only the entities that a DbSet exposes.
-                            var campos = GetEntityProperties(classDeclaration);
-                            if (campos.Count > 0)
-                            {
-                                Clases[ProyectName + '-' + classDeclaration.Identifier.Text] = campos;
-                            }
+                            // TablePath stays empty when no class with that exact name was
+                            // scanned, for example a qualified "Models.Order".
+                            contexto.Tables.AddRange(dbSetProperties.Select(o => new Table(contexto) { ClassName = o.Value, DBSetName = o.Key, TablePath = ClassFilenames.GetValueOrDefault(o.Value, "") }).ToList());
+                        }
+                    }
+                    else
+                    {
+                        // Every class that is not a context and has properties is recorded,
+                        // not only the entities that a DbSet exposes.
+                        var campos = GetEntityProperties(classDeclaration);
+                        if (campos.Count > 0)
+                        {
+                            Clases[ProyectName + '-' + classDeclaration.Identifier.Text] = campos;
                         }
                     }
                 }
-            }
-            catch (Exception)
-            {
-                throw;
             }
         }
 
@@ -471,7 +464,7 @@ namespace MiroTro
 
         private static void AnalyzeModelBuilderInvocation(InvocationExpressionSyntax invocation, NavigationConfiguration navigationConfiguration)
         {
-            if (invocation.Expression is not MemberAccessExpressionSyntax memberAccess) return;
+            if (invocation.Expression is not MemberAccessExpressionSyntax) return;
 
             // This includes every call nested in the Entity block or chained on it, in source order.
             var descendantInvocations = invocation.DescendantNodesAndSelf().OfType<InvocationExpressionSyntax>().ToList();
